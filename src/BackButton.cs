@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameState = UI.GameState;
 
 /// <summary>
 /// Tracks the current screen in gameState and maps the Escape key to that screen's back action.

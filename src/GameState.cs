@@ -23,7 +23,8 @@ internal enum GameState
     WELCOME_BACK,
     GIFT,
     POWERS_INFO,
-    TUTORIAL
+    TUTORIAL,
+    NONE
 }
 
 /// <summary>

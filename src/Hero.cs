@@ -9,6 +9,28 @@ using TMPro;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 
+/// <summary>
+/// Data for one hero. Sorting orders heroes by starsRequired, ascending.
+/// </summary>
+[Serializable]
+public class Heroes : IComparable<Heroes>
+{
+    internal int heroIndex;
+    public HeroPowers heroPowers;
+    public Sprite newPosSprite;
+    public AnimatorOverrideController animOverride;
+    public Sprite sprite, lockSprite;
+    internal Image heroScrollerImage;
+    public ObscuredBool unlocked;
+    public ObscuredInt starsRequired;
+    public Sprite name, powerUpMenuSprite, powerUpInfoSprite, powerSprite1, powerSprite2, powerSprite3;
+
+    public int CompareTo(Heroes other)
+    {
+        return starsRequired.CompareTo(other.starsRequired);
+    }
+}
+
 public class Hero : MonoBehaviour
 {
     //Cannonboi stuff

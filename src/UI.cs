@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using AppAdvisory.social;
-using AppAdvisory.ads;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 public class UI : MonoBehaviour
@@ -628,7 +627,7 @@ public class UI : MonoBehaviour
 
     public void ShowHeroPowersInfoScreen(bool show)
     {
-        BackButton.manager.gameState = show ? GameState.HERO_POWERS_INFO: GameState.HERO_SELECT;
+        BackButton.manager.gameState = show ? GameState.POWERS_INFO: GameState.HERO_SELECT;
         selectionScreenCurrentStarsWrapper.SetActive(!show);
         ShowCG(heroPowersInfoCG, show);
     }
