@@ -59,9 +59,9 @@ static class MainScene
         return go.AddComponent<Button>();
     }
 
-    static Image Img(string name, Transform parent, bool active = true)
+    static Image Img(string name, Transform parent)
     {
-        return GO(name, parent, 0, 0, active).AddComponent<Image>();
+        return C<Image>(name, parent);
     }
 
     // An image that UI raycasts find: screen position and size in pixels.
@@ -113,8 +113,8 @@ static class MainScene
         GameObject go = GO("monster" + (int)size);
         go.layer = LayerMask.NameToLayer("monsters");
         go.AddComponent<SpriteRenderer>();
-        // The object sits at the middle of its columns.
-        Box(go, (int)size - 0.1f, 0.9f);
+        // One column wide and as many lines tall as its size; the object sits at its middle.
+        Box(go, 0.9f, (int)size - 0.1f);
         MonsterHealth m = go.AddComponent<MonsterHealth>();
         m.monsterSize = size;
         m.midPoint = GO("midPoint", go.transform).transform;
@@ -264,32 +264,32 @@ static class MainScene
         ui.heroName = Img("heroName", hs);
         ui.heroSelectedImage = Btn("heroSelectButton", hs).GetComponent<Image>();
         ui.heroPowersImage = Img("heroPowers", hs);
-        ui.starsRequiredText = Text("heroStarsRequired", hs);
+        ui.heroUnlockBG = GO("heroUnlockBG", hs);
+        ui.starsRequiredText = Text("heroStarsRequired", ui.heroUnlockBG.transform);
         ui.smallPowerTargetNumberText = Text("smallPowerTargets", hs);
         ui.mediumPowerLinesText = Text("mediumPowerLines", hs);
         ui.heroSelectionContainer = GO("heroIcons", hs).transform;
         ui.heroSelectionDotContainer = GO("heroDots", hs).transform;
         ui.heroSelectionIconPrefab = icon;
-        ui.heroUnlockBG = GO("heroUnlockBG", hs);
         ui.heroPowersInfoImage = Img("heroPowersInfo", (ui.heroPowersInfoCG = CG("heroPowersInfo")).transform);
 
         Transform ls = (ui.levelSelectCG = CG("levelSelect")).transform;
         ui.levelNameImage = Img("levelName", ls);
         ui.levelSelectedImage = Btn("levelSelectButton", ls).GetComponent<Image>();
-        ui.levelStarsRequiredText = Text("levelStarsRequired", ls);
+        ui.levelUnlockBG = GO("levelUnlockBG", ls);
+        ui.levelStarsRequiredText = Text("levelStarsRequired", ui.levelUnlockBG.transform);
         ui.levelSelectionContainer = GO("levelIcons", ls).transform;
         ui.levelSelectionDotContainer = GO("levelDots", ls).transform;
         ui.levelSelectionIconPrefab = icon;
-        ui.levelUnlockBG = GO("levelUnlockBG", ls);
 
         Transform bs = (ui.ballSelectCG = CG("ballSelect")).transform;
         ui.ballNameImage = Img("ballName", bs);
         ui.ballSelectedImage = Btn("ballSelectButton", bs).GetComponent<Image>();
-        ui.ballStarsRequiredText = Text("ballStarsRequired", bs);
+        ui.ballUnlockBG = GO("ballUnlockBG", bs);
+        ui.ballStarsRequiredText = Text("ballStarsRequired", ui.ballUnlockBG.transform);
         ui.ballSelectionContainer = GO("ballIcons", bs).transform;
         ui.ballSelectionDotContainer = GO("ballDots", bs).transform;
         ui.ballSelectionIconPrefab = icon;
-        ui.ballUnlockBG = GO("ballUnlockBG", bs);
 
         // Hp bars over the monsters
         GameObject hpCanvas = GO("hpBarCanvas", canvas);
@@ -453,7 +453,7 @@ static class MainScene
         C<CloudAnimation>("cloud", GO("clouds", null, -6, 3).transform, -6, 3).speed = 0.02f;
         GameObject uiClouds = GO("uiClouds");
         uiClouds.AddComponent<RectTransform>().anchoredPosition = new Vector2(-600, 0);
-        GameObject uiCloud = GO("uiCloud", uiClouds.transform);
+        GameObject uiCloud = GO("uiCloud", uiClouds.transform, -600);
         uiCloud.AddComponent<RectTransform>();
         uiCloud.AddComponent<CloudAnimation>().speed = 2;
 

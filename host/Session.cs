@@ -8,6 +8,7 @@ using UnityEngine.SceneManagement;
 using CodeStage.AntiCheat.ObscuredTypes;
 using GoogleMobileAds.Api;
 using AppAdvisory.social;
+using UnityEngine.UI;
 using TMPro;
 
 /// <summary>
@@ -18,7 +19,11 @@ public class Session
 {
     public Session(string prefsPath)
     {
+        // A new run of the program: the stand-ins start afresh too
         Engine.Reset();
+        RewardBasedVideoAd.closeEarly = false;
+        InterstitialAd.shown = LeaderboardManager.timesShown = 0;
+        AndroidJavaObject.calls.Clear();
         ObscuredPrefs.path = prefsPath;
         SceneManager.builders["main"] = MainScene.Build;
         SceneManager.LoadScene("main");
@@ -49,9 +54,7 @@ public class Session
                     r.phase = TouchPhase.Ended;
                     Input.touches[0] = r;
                 }
-                Engine.Step();
-                Input.touches.Clear();
-                return "";
+                break;
             case "key" when a.Length > 1 && a[1] == "escape":
                 Input.keysDown.Add(KeyCode.Escape);
                 break;
@@ -108,6 +111,11 @@ public class Session
         return true;
     }
 
+    static string V(Vector3 v)
+    {
+        return FormattableString.Invariant($"({v.x:0.00}, {v.y:0.00})");
+    }
+
     string Show()
     {
         StringBuilder sb = new StringBuilder();
@@ -124,20 +132,34 @@ public class Session
         }
         UI ui = UI.manager;
         foreach (GameObject popup in new[] { ui.gameOverPopup, ui.welcomeBackPopup, ui.tutorial, ui.rewardWrapper, IAP.manager.popup, Engine.Find<CheatDemo>().cheetDemo })
-            if (popup.activeInHierarchy) groups.Append(" " + popup.name);
+            if (Seen(popup.transform)) groups.Append(" " + popup.name);
         sb.AppendLine(groups.ToString());
+        // The pictures of the shown selection or gift screen; "(off)" for a button that can't be pressed
+        foreach (Image i in new[] { ui.heroName, ui.heroSelectedImage, ui.levelNameImage, ui.levelSelectedImage,
+            ui.ballNameImage, ui.ballSelectedImage, ui.rewardImage })
+            if (Seen(i.transform)) sb.AppendLine("  " + i.name + ": " + i.sprite?.name + (i.GetComponent<Button>()?.interactable == false ? " (off)" : ""));
+        foreach (Transform t in new[] { ui.heroSelectionContainer, ui.heroSelectionDotContainer, ui.levelSelectionContainer,
+            ui.levelSelectionDotContainer, ui.ballSelectionContainer, ui.ballSelectionDotContainer })
+            if (Seen(t)) sb.AppendLine("  " + t.name + ": " + string.Join(" ", t.Cast<Transform>().Select(c => c.GetComponent<Image>().sprite?.name)));
         sb.AppendLine("chosen: " + Hero.manager.selectedHero.name.name + ", " + Level.manager.selectedLevel.nameSprite.name + ", "
-            + Ball.manager.selectedBall.sprite.name + "; background " + RandomBG.manager.gameBGs.FirstOrDefault(b => b.activeSelf)?.name);
+            + Ball.manager.selectedBall.sprite.name);
+        sb.AppendLine("scenery: " + RandomBG.manager.gameBGs.FirstOrDefault(b => b.activeSelf)?.name + string.Concat(Engine.SceneObjects()
+            .Where(g => g.GetComponent<CloudAnimation>() != null).Select(g => FormattableString.Invariant($", {g.name} x {g.transform.localPosition.x:0.00}"))));
         Rect r = Camera.main.rect;
         sb.AppendLine(FormattableString.Invariant($"camera rect: x {r.x:0.00} y {r.y:0.00} w {r.width:0.00} h {r.height:0.00}"));
         MyAudio audio = MyAudio.manager;
         sb.AppendLine("playing: " + string.Join(" ", audio.audioSourcePooler.pooledSources.Append(audio.musicSource)
             .Where(s => s.isPlaying).Select(s => s.clip.name)));
-        sb.AppendLine("android calls: " + string.Join(" ", AndroidJavaObject.calls) + "; leaderboard shown " + LeaderboardManager.timesShown);
+        sb.AppendLine("android calls: " + string.Join(" ", AndroidJavaObject.calls) + "; leaderboard shown " + LeaderboardManager.timesShown
+            + "; interstitials shown " + InterstitialAd.shown);
+        Hero hero = Hero.manager;
+        sb.AppendLine("hero at " + V(hero.anim.transform.position) + (hero.lineRenderer.enabled ? ", aiming at " + V(hero.target.transform.position) : "")
+            + ", balls:" + string.Concat(hero.cannonPooler.pooledObjects.Where(b => b.activeSelf).Select(b => " " + V(b.transform.position))));
         MoveDownMonsters grid = MoveDownMonsters.manager;
         sb.AppendLine("grid: " + grid.lineNumber + " lines made");
         foreach (MonsterHealth m in grid.monstersOnScreen.OrderByDescending(m => m.lineNumber).ThenBy(m => m.columnNumber))
-            sb.AppendLine("  line " + m.lineNumber + " column " + m.columnNumber + " " + m.monsterSize + " health " + m.health + " " + m.itemType);
+            sb.AppendLine(("  line " + m.lineNumber + " column " + m.columnNumber + " " + m.monsterSize + " health " + m.health + " " + m.itemType
+                + " " + m.GetComponent<SpriteRenderer>().sprite?.name).TrimEnd());
         return sb.ToString();
     }
 

@@ -11,6 +11,12 @@ public class CannonMove : MonoBehaviour
 		body = GetComponent<Rigidbody2D>();
 	}
 
+	void OnEnable()
+	{
+		// The trail takes the chosen ball's colour.
+		GetComponent<TrailRenderer>().startColor = color;
+	}
+
 	void OnCollisionEnter2D(Collision2D collision)
 	{
 		// Hitting the bottom wall ends the shot. The hero's next x is set to where the ball

@@ -3,7 +3,7 @@ using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
-/// Makes the lines of monsters and pick-ups and moves them down. An item's row is
+/// Makes the lines of monsters and pick-ups and moves them down. An item's top row is
 /// lineNumber - 1 - item.lineNumber, row 0 being the newest line at the top.
 /// </summary>
 public class MoveDownMonsters : MonoBehaviour
@@ -85,15 +85,14 @@ public class MoveDownMonsters : MonoBehaviour
                 free.Add(c);
                 continue;
             }
-            //Bigger monsters shrink until their columns are free
+            //A monster takes one column and as many lines as its size, down from the new line;
+            //a tall one shrinks until the lines below it are free
             int k = Random.Range(0, 3);
-            while (c + (1 << k) > numColumns || (cannonColumn > c && cannonColumn < c + (1 << k)))
+            while (!IsFree(c, 1 << k))
             {
                 k--;
             }
-            int size = 1 << k;
-            Spawn(monsterPoolers[k], c, (lineNumber + 1) * size);
-            c += size - 1;
+            Spawn(monsterPoolers[k], c, (lineNumber + 1) * (1 << k));
         }
         if (free.Count > 0 && Random.Range(0, 4) == 0)
         {
@@ -104,8 +103,7 @@ public class MoveDownMonsters : MonoBehaviour
         //Every item moves to the row of its line
         foreach (MonsterHealth m in monstersOnScreen)
         {
-            int size = m.IsMonsterWithHP() ? (int)m.monsterSize : 1;
-            m.Move(gridOrigin.position + new Vector3(m.columnNumber + (size - 1) / 2f, m.lineNumber - lineNumber + 1, 0));
+            m.Move(gridOrigin.position + new Vector3(m.columnNumber, m.lineNumber - lineNumber + 1 - ((int)m.monsterSize - 1) / 2f, 0));
         }
         if (IsWarningNeeded())
         {
@@ -113,6 +111,17 @@ public class MoveDownMonsters : MonoBehaviour
         }
         Hero.manager.canShoot = true;
         UI.manager.EnablePowers(true);
+    }
+
+    bool IsFree(int column, int size)
+    {
+        return !monstersOnScreen.Exists(m => m.columnNumber == column && m.lineNumber > lineNumber - size);
+    }
+
+    //The lowest row an item reaches
+    int BottomRow(MonsterHealth m)
+    {
+        return lineNumber - 2 - m.lineNumber + (int)m.monsterSize;
     }
 
     void Spawn(PoolerScript pooler, int column, int health)
@@ -129,7 +138,7 @@ public class MoveDownMonsters : MonoBehaviour
     {
         for (int i = monstersOnScreen.Count - 1; i >= 0; i--)
         {
-            if (lineNumber - 1 - monstersOnScreen[i].lineNumber >= row)
+            if (BottomRow(monstersOnScreen[i]) >= row)
             {
                 monstersOnScreen[i].gameObject.SetActive(false);
                 monstersOnScreen.RemoveAt(i);
@@ -141,7 +150,7 @@ public class MoveDownMonsters : MonoBehaviour
     {
         foreach (MonsterHealth m in monstersOnScreen)
         {
-            if (m.IsMonsterWithHP() && lineNumber - 1 - m.lineNumber >= numRows - 1)
+            if (m.IsMonsterWithHP() && BottomRow(m) >= numRows - 1)
             {
                 return true;
             }

@@ -8,8 +8,6 @@ namespace Billing
         public static bool reachable;
         public static Dictionary<string, string> prices = new Dictionary<string, string>();
 
-        public static bool IsPaid(string id) => false;
-
         // Null when the store can't be reached or doesn't know the item.
         public static string GetPrice(string id) => reachable && prices.TryGetValue(id, out string price) ? price : null;
     }

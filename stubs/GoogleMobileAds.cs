@@ -34,6 +34,8 @@ namespace GoogleMobileAds.Api
     {
         bool loaded;
         public event EventHandler<EventArgs> OnAdClosed;
+        // How many were shown: a player sees them, so the stand-in counts them.
+        public static int shown;
 
         public InterstitialAd(string adUnitId) { }
         public void LoadAd(AdRequest request) { loaded = true; }
@@ -43,6 +45,7 @@ namespace GoogleMobileAds.Api
         {
             if (!loaded) return;
             loaded = false;
+            shown++;
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }

@@ -236,7 +236,7 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer { public Sprite sprite; }
     public class LineRenderer : Renderer { public void SetPosition(int index, Vector3 position) { } }
-    public class TrailRenderer : Renderer { }
+    public class TrailRenderer : Renderer { public Color startColor; }
 
     // Screen to world: ppu = Screen.width / 9, the screen's centre at the world's origin.
     public class Camera : Behaviour
