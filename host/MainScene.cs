@@ -212,7 +212,9 @@ static class MainScene
         Transform title = (ui.titleScreenCG = CG("titleScreen", true)).transform;
         ui.bestScoreText = Text("bestScore", title);
         ui.watchAdForGiftButton = Btn("giftButton", title);
-        ui.watchAdForGiftButton.gameObject.AddComponent<Animator>();
+        // Off until the gift is available and an ad is loaded
+        ui.watchAdForGiftButton.interactable = false;
+        ui.watchAdForGiftButton.gameObject.AddComponent<Animator>().enabled = false;
         ui.giftTimerText = Text("giftTimer", title);
         ui.creditsCG = CG("credits");
 

@@ -349,7 +349,8 @@ public class UI : MonoBehaviour
             // Restores the scale held in tempTimeScale.
             Time.timeScale = tempTimeScale;
             welcomeBackPopup.SetActive(false);
-            BackButton.manager.gameState = GameState.IN_GAME;
+            // The popup opens only on the title, so closing it goes back there.
+            BackButton.manager.gameState = GameState.TITLE_SCREEN;
         }
     }
 
