@@ -173,6 +173,9 @@ public class MoveDownMonsters : MonoBehaviour
         DisableAll(cannonPickUpPooler);
         DisableAll(UI.manager.hpBarPooler);
         DisableAll(Hero.manager.cannonPooler);
+        //The shot in flight ends with its balls
+        Hero.manager.StopAllCoroutines();
+        Hero.manager.cantMove = Hero.manager.newPosSet = Hero.manager.newPosMarker.enabled = false;
         DisableAll(coinAnimationPooler);
         DisableAll(coinRewardPooler);
         foreach (Transform item in cannonDropPooler.transform)
