@@ -129,20 +129,13 @@ namespace UnityEngine
             return default;
         }
 
-        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        // The first in the object or its active children, depth first.
+        public T GetComponentInChildren<T>()
         {
-            var list = new List<T>();
-            Gather(this, list, includeInactive);
-            return list.ToArray();
-        }
-
-        static void Gather<T>(GameObject g, List<T> list, bool all)
-        {
-            if (!all && !g.active) return;
-            list.AddRange(g.components.OfType<T>());
-            foreach (Transform c in g.t.children) Gather(c.gameObject, list, all);
+            T found = GetComponent<T>();
+            foreach (Transform c in t.children)
+                if (found == null && c.gameObject.active) found = c.gameObject.GetComponentInChildren<T>();
+            return found;
         }
     }
 
@@ -154,7 +147,6 @@ namespace UnityEngine
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
     }
 
     public class Behaviour : Component
@@ -325,6 +317,5 @@ namespace UnityEngine
         double until;
         public bool isPlaying => played && loop || Time.u < until;
         public void Play() { played = true; until = Time.u + (clip != null ? clip.length : 0); }
-        public void PlayOneShot(AudioClip clip) { until = Math.Max(until, Time.u + clip.length); }
     }
 }

@@ -63,7 +63,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static void SetBool(string key, bool value) => Set(key, value ? "1" : "0");
         public static string GetString(string key, string defaultValue = "") => Get(key) ?? defaultValue;
         public static void SetString(string key, string value) => Set(key, value);
-        public static bool HasKey(string key) => Values().ContainsKey(key);
 
         public static void Save()
         {
