@@ -53,7 +53,7 @@ namespace GoogleMobileAds.Api
     public class RewardBasedVideoAd
     {
         /// <summary>
-        /// Set by tests: the viewer closes the video before its end, so no reward comes.
+        /// Set by host/ or a test: the viewer closes the video before its end, so no reward comes.
         /// </summary>
         public static bool closeEarly;
         public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();

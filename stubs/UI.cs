@@ -36,7 +36,7 @@ namespace UnityEngine.EventSystems
         public static EventSystem current => cur ??= new EventSystem();
 
         // The active objects with an enabled Image whose screen rect (position ± sizeDelta / 2) holds the point,
-        // under no CanvasGroup that lets raycasts through.
+        // where every CanvasGroup above lets raycasts through.
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             Vector2 at = eventData.position;
