@@ -73,8 +73,13 @@ public class Ads : MonoBehaviour
         }
         else
         {
+#if UNITY_IOS
+            interstitialAdID = iPhoneInterstitialAdID;
+            videoAdID = iPhonedVideoAdID;
+#else
             interstitialAdID = androidInterstitialAdID;
             videoAdID = androidVideoAdID;
+#endif
         }
 
         //interstitial

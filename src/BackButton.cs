@@ -27,28 +27,24 @@ public class BackButton : MonoBehaviour
 
     private void OnApplicationPause(bool pause)
     {
-        // Handles resuming on the title screen. The welcome-back popup appears only if an
-        // interstitial is loaded and double coins are not already active. Otherwise this does the
-        // same as the back key.
+        // Handles resuming on the title screen. The welcome-back popup appears only if its
+        // rewarded video is loaded and double coins are not already active. Otherwise the title
+        // stays as it was.
         if (!pause && gameState == GameState.TITLE_SCREEN)
         {
-            if (Ads.manager.interstitial.IsLoaded() && MoveDownMonsters.manager.coinMultiplier == 1)
+            if (Ads.manager.rewardBasedVideo.IsLoaded() && MoveDownMonsters.manager.coinMultiplier == 1)
             {
                 gameState = GameState.WELCOME_BACK;
                 UI.manager.welcomeBackPopup.SetActive(true);
                 // Stores the time scale in effect when the popup opens.
                 UI.manager.tempTimeScale = Time.timeScale;
             }
-            else
-            {
-                BackPressed();
-            }
         }
     }
 
     public void BackPressed()
     {
-        // While disableBack is set, both the back key and the resume fallback do nothing.
+        // While disableBack is set, the back key does nothing.
         if (disableBack) return;
         switch (gameState)
         {

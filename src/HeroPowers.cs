@@ -109,7 +109,7 @@ public class HeroPowers : MonoBehaviour
         {
             // The upper bound shrinks with the count, so each pass drops a random target until
             // exactly numSmallPowerTargets remain.
-            monstersToBeDestroyed.RemoveAt(Random.Range(0, --numSmallPowerTargetsAvailable));
+            monstersToBeDestroyed.RemoveAt(Random.Range(0, numSmallPowerTargetsAvailable--));
         }
         //If single cell monsters do not satisfy the power's needs, then get cells from higher tier monsters
         for (int i = 0; numSmallPowerTargetsAvailable < numSmallPowerTargets && i < MoveDownMonsters.manager.monstersOnScreen.Count; i++)
@@ -158,7 +158,7 @@ public class HeroPowers : MonoBehaviour
         //Start power animators
         mediumPowerHandler.StartAnimators(mediumPowerDelay);
         //Start damaging monsters
-        StartCoroutine(DestroyMonsterLine(smallPowerDelay));
+        StartCoroutine(DestroyMonsterLine(mediumPowerDelay));
     }
 
     internal void TriggerLargePower()
@@ -169,7 +169,7 @@ public class HeroPowers : MonoBehaviour
         //Start power animators
         largePowerHandler.StartAnimators(largePowerDelay);
         //Start damaging monsters
-        StartCoroutine(DestroyMonsterAll(smallPowerDelay));
+        StartCoroutine(DestroyMonsterAll(largePowerDelay));
     }
 
     internal void DestroyMonster()

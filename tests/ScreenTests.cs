@@ -74,7 +74,17 @@ public class ScreenTests : Play
     [Fact]
     public void GiftIsNotGivenBeforeItsWaitNorByAVideoClosedEarly()
     {
-        Run("video early", "wait 0.1", "click UI.WatchAdForGIft");
+        // The gift button follows the gift's rewarded video, not the interstitial
+        Run("wait 0.1");
+        RewardBasedVideoAd video = Ads.manager.rewardBasedVideo;
+        Ads.manager.rewardBasedVideo = new RewardBasedVideoAd();
+        Run("click UI.ShowCredits true", "click UI.ShowCredits false");
+        Assert.False(UI.manager.watchAdForGiftButton.interactable);
+        Ads.manager.rewardBasedVideo = video;
+        Ads.manager.interstitial = new InterstitialAd("none loaded");
+        Run("click UI.ShowCredits true", "click UI.ShowCredits false");
+        Assert.True(UI.manager.watchAdForGiftButton.interactable);
+        Run("video early", "click UI.WatchAdForGIft");
         Assert.Equal(GameState.TITLE_SCREEN, State);
         Assert.Equal(1, UI.manager.adCancelledPopup.alpha);
         Run("video full", "click UI.WatchAdForGIft", "click UI.OpenGift", "wait 3");
@@ -101,7 +111,7 @@ public class ScreenTests : Play
     }
 
     [Fact]
-    public void WelcomeBackClosesOrSendsTheAppAwayWithoutAnAd()
+    public void WelcomeBackClosesOrIsNotOfferedWithoutItsVideo()
     {
         Run("pause", "resume", "click UI.WelcomeBack false");
         Assert.DoesNotContain("welcomeBackPopup", Shown());
@@ -109,10 +119,14 @@ public class ScreenTests : Play
         Assert.Equal(1, Time.timeScale);
         Restart();
         Run("wait 0.1");
-        Ads.manager.interstitial = new InterstitialAd("none loaded");
+        Ads.manager.rewardBasedVideo = new RewardBasedVideoAd();
+        // The title stays after the app comes back; back then sends the app to the background
         Run("pause", "resume");
-        Assert.Equal(new[] { "moveTaskToBack" }, AndroidJavaObject.calls);
+        Assert.Equal(GameState.TITLE_SCREEN, State);
         Assert.DoesNotContain("welcomeBackPopup", Shown());
+        Assert.Empty(AndroidJavaObject.calls);
+        Run("key escape");
+        Assert.Equal(new[] { "moveTaskToBack" }, AndroidJavaObject.calls);
     }
 
     [Fact]
