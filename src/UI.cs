@@ -682,8 +682,9 @@ public class UI : MonoBehaviour
 
         if(show)
         {
-            // The gift button is usable only when both the gift's video and the gift timer are ready. Its
-            // animator is switched off along with it, so an unavailable button doesn't animate.
+            // The gift button is usable only when both the gift's video and the gift timer are
+            // ready. Its animator is switched off along with it, so an unavailable button doesn't
+            // animate.
             if (!Ads.manager.rewardBasedVideo.IsLoaded() || !GiftTimer.manager.giftAvailable)
             {
                 watchAdForGiftButton.interactable = false;
