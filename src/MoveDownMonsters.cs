@@ -216,20 +216,11 @@ public class MoveDownMonsters : MonoBehaviour
 
     internal void TurnOnWeatherEffect()
     {
-        SetWeatherEffect(true);
+        Level.manager.levelInfo.weatherEffect.SetActive(true);
     }
 
     internal void TurnOffWeatherEffect()
     {
-        SetWeatherEffect(false);
-    }
-
-    void SetWeatherEffect(bool on)
-    {
-        GameObject weather = Level.manager.levelInfo.weatherEffect;
-        if (weather != null)
-        {
-            weather.SetActive(on);
-        }
+        Level.manager.levelInfo.weatherEffect.SetActive(false);
     }
 }
