@@ -10,5 +10,5 @@ using TMPro;
 [Serializable]
 public class StoreItem {
 	public string itemStoreID;
-	public TMPro.TextMeshProUGUI priceText;
+	public TextMeshProUGUI priceText;
 }
