@@ -12,7 +12,7 @@ public class CameraResolution : MonoBehaviour
 			return;
 
 		float targetaspect = 9.0f / 16.0f;
-		float windowaspect = (float)Screen.width / (float)Screen.height;
+		float windowaspect = (float)Screen.width / Screen.height;
 		float scaleheight = windowaspect / targetaspect;
 		Camera camera = GetComponent<Camera>();
 
@@ -39,13 +39,12 @@ public class CameraResolution : MonoBehaviour
 	 void OnPreCull()
 	{
 		if(Application.isEditor) return;
-		Rect wp = Camera.main.rect;
-		Rect nr = new Rect(0, 0, 1, 1);
+		Rect viewport = Camera.main.rect;
 		
-		Camera.main.rect = nr;
+		Camera.main.rect = new Rect(0, 0, 1, 1);
 		GL.Clear(true, true, Color.black);
 		
-		Camera.main.rect = wp;
+		Camera.main.rect = viewport;
 		
 	}
 

@@ -44,7 +44,6 @@ public class CannonMove : MonoBehaviour
 			{
 				body.AddForce(Vector3.up/10f, ForceMode2D.Impulse);
 			}
-			ang = Mathf.Atan2(velocity.y, velocity.x) * Mathf.Rad2Deg - 90f;
 		}
 	}
 }

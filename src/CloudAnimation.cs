@@ -43,13 +43,13 @@ public class CloudAnimation : MonoBehaviour
 
 	IEnumerator GlideRectTransform()
 	{
-		RectTransform rectt = GetComponent<RectTransform>();
-		Vector2 pos = rectt.anchoredPosition;
+		RectTransform rectTransform = GetComponent<RectTransform>();
+		Vector2 pos = rectTransform.anchoredPosition;
 
 		while(true)
 		{
 			pos.x += speed;
-			rectt.anchoredPosition = pos;
+			rectTransform.anchoredPosition = pos;
 
 			// A UI cloud jumps back to 0 after passing -2 × parentX.
 			if(pos.x > -2f*parentX)

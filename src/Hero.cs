@@ -221,7 +221,7 @@ public class Hero : MonoBehaviour
             }
             selectedHero = heroes[heroIndex];
             //Activate hero powers to be able to access objects, but 
-            //make sure they are startdeactive on scene start after initialization
+            //make sure they are deactivated on scene start after initialization
             selectedHero.heroPowers.gameObject.SetActive(true);
             newPosMarker.sprite = selectedHero.newPosSprite;
             //Set hero animations
@@ -323,13 +323,13 @@ public class Hero : MonoBehaviour
             // 5, cannonAmount 5, extraDamageCannonsNum 4 and addAmount 3: 3 overflow, 4+3=7
             // exceeds 5, so baseDamage rises by one and 2 balls carry over at the new higher
             // damage.
-            int cannonsToBeAdded = cannonAmount + addAmount - maxCannons;
+            int overflowCannons = cannonAmount + addAmount - maxCannons;
             cannonAmount = maxCannons;
             // Only one damage level is gained per call; an overflow larger than maxCannons still
             // leaves extraDamageCannonsNum above maxCannons.
-            if (extraDamageCannonsNum + cannonsToBeAdded > maxCannons)
+            if (extraDamageCannonsNum + overflowCannons > maxCannons)
             {
-                int restCannons = extraDamageCannonsNum + cannonsToBeAdded - maxCannons;
+                int restCannons = extraDamageCannonsNum + overflowCannons - maxCannons;
                 baseDamage++;
                 extraDamageCannonsNum = restCannons;
                 lowerDamageText.text = baseDamage.ToString();
@@ -338,7 +338,7 @@ public class Hero : MonoBehaviour
             }
             else
             {
-                extraDamageCannonsNum += cannonsToBeAdded;
+                extraDamageCannonsNum += overflowCannons;
             }
             lowerDamageBallsText.text = (maxCannons - extraDamageCannonsNum).ToString();
             higherDamageBallsText.text = extraDamageCannonsNum.ToString();
@@ -433,7 +433,7 @@ public class Hero : MonoBehaviour
                 item.gameObject.SetActive(false);
             }
         }
-        //Force all power animators to finish quicly
+        //Force all power animators to finish quickly
         MoveDownMonsters.manager.numPowersActive = 0;
         // If a ball already landed, WaitTillShootingOver will walk there and create the next line;
         // otherwise no walk will follow, so do it here.

@@ -21,9 +21,8 @@ public class RandomBG : MonoBehaviour
         while (true)
         {
             // The upper bound is exclusive. With only one background, this loop never ends.
-            int random = Random.Range(0, gameBGs.Length);
-            newIndex = random;
-            if (random != index)
+            newIndex = Random.Range(0, gameBGs.Length);
+            if (newIndex != index)
                 break;
         }
         gameBGs[index].SetActive(false);
